@@ -215,6 +215,7 @@ namespace DalmeTo
 
         private void printf(string s)
         {
+            logger.AppendText(s);
         }
 
         private void listView1_DragEnter(object sender, DragEventArgs e)
@@ -1434,6 +1435,17 @@ namespace DalmeTo
             // Reentrancy guard. Every path through this method must either clear CC_busy or start
             // a request whose _end handler clears it. A path that does neither stops the state
             // machine for good.
+            // Mono never raises DataReceived on Linux, so the tick hands received bytes over.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                try
+                {
+                    if (serialPort1.IsOpen && (serialPort1.BytesToRead > 0))
+                        serialPort1_DataReceived(serialPort1, null);
+                }
+                catch (Exception)
+                { }
+            }
             if (CC_busy) return;
             CC_busy = true;
 
