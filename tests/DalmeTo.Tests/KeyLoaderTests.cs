@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -20,10 +19,24 @@ namespace DalmeTo.Tests
             return Workspace.Find<TextBox>(kl, name);
         }
 
+        /// <summary>Starts KeyLoader on the key table, unlocks it and enters the terminal name.</summary>
+        private static KeyLoader Unlocked(Workspace ws, string serial)
+        {
+            ws.WriteKeyList(Password, Table);
+            KeyLoader kl = new KeyLoader();
+            kl.Show();
+            Box(kl, "txtPassw").Text = Password;
+            Box(kl, "txtSerial").Text = serial;
+            return kl;
+        }
+
         private static void PickPort(KeyLoader kl, string port)
         {
             ContextMenuStrip menu = (ContextMenuStrip)typeof(KeyLoader).GetField("mnuKeyloaderChooseCOMport", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kl);
-            menu.Items.Cast<ToolStripItem>().Single(item => item.Text == port).PerformClick();
+            ToolStripMenuItem item = menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == port);
+            item.PerformClick();
+            Assert.True(item.Checked);
+            Assert.Equal(port, Workspace.Find<Label>(kl, "lblCOM").Text);
         }
 
         /// <summary>Presses "Загрузить!" and runs the message loop until the hidden Form1 is disposed.</summary>
@@ -78,19 +91,13 @@ namespace DalmeTo.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                ws.WriteKeyList(Password, Table);
                 File.WriteAllText(ws.Terminal("ppd.ini"), "[PPD]\nurl=old\n");
-                using (Process terminal = ws.StartTerminal("COM7"))
+                ws.StartTerminal("COM7");
                 using (Dialogs dialogs = new Dialogs())
-                using (KeyLoader kl = new KeyLoader())
+                using (KeyLoader kl = Unlocked(ws, "SN-0002"))
                 {
-                    kl.Show();
-                    Box(kl, "txtPassw").Text = Password;
-                    Box(kl, "txtSerial").Text = "SN-0002";
                     PickPort(kl, "COM7");
-                    Assert.Equal("COM7", Workspace.Find<Label>(kl, "lblCOM").Text);
                     Load(kl);
-                    terminal.Kill();
 
                     Assert.Empty(dialogs.Texts);
                     Assert.Equal("OK!!!", kl.lblStatus.Text);
@@ -109,13 +116,12 @@ namespace DalmeTo.Tests
                 // Mono reads MONO_REGISTRY_PATH once, before any test runs: the test command sets it.
                 string registry = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
                 Assert.False(string.IsNullOrEmpty(registry), "MONO_REGISTRY_PATH is not set");
-                using (Process terminal = ws.StartTerminal("COM8", "--registry", registry))
+                ws.StartTerminal("COM8", "--registry", registry);
                 using (Dialogs dialogs = new Dialogs())
                 using (KeyLoader kl = new KeyLoader())
                 {
                     kl.Show();
                     Load(kl);
-                    terminal.Kill();
 
                     Assert.Equal(new[] { "Файл key_list.dat не найден!" }, dialogs.Texts);
                     Assert.Equal("OK!!!", kl.lblStatus.Text);
@@ -134,20 +140,15 @@ namespace DalmeTo.Tests
         {
             using (Workspace ws = new Workspace())
             {
-                ws.WriteKeyList(Password, Table);
                 if (presentFile.Length > 0)
                     File.WriteAllText(ws.Terminal(presentFile), "system\n");
                 File.WriteAllText(ws.Terminal(".attrs"), attrs);
-                using (Process terminal = ws.StartTerminal("COM9", "--total-kb", totalKb))
+                ws.StartTerminal("COM9", "--total-kb", totalKb);
                 using (Dialogs dialogs = new Dialogs())
-                using (KeyLoader kl = new KeyLoader())
+                using (KeyLoader kl = Unlocked(ws, "SN-0001"))
                 {
-                    kl.Show();
-                    Box(kl, "txtPassw").Text = Password;
-                    Box(kl, "txtSerial").Text = "SN-0001";
                     PickPort(kl, "COM9");
                     Load(kl);
-                    terminal.Kill();
 
                     Assert.Equal(new[] { message }, dialogs.Texts);
                     if (presentFile.Length > 0)
@@ -166,12 +167,8 @@ namespace DalmeTo.Tests
         {
             using (Workspace ws = new Workspace())
             using (Dialogs dialogs = new Dialogs())
-            using (KeyLoader kl = new KeyLoader())
+            using (KeyLoader kl = Unlocked(ws, serial))
             {
-                ws.WriteKeyList(Password, Table);
-                kl.Show();
-                Box(kl, "txtPassw").Text = Password;
-                Box(kl, "txtSerial").Text = serial;
                 Workspace.Find<Control>(kl, field).Text = value;
                 Workspace.Find<Button>(kl, "btnLoad").PerformClick();
                 Workspace.Pump(() => dialogs.Texts.Count > 0, 10);

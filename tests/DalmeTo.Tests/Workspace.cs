@@ -18,6 +18,7 @@ namespace DalmeTo.Tests
     {
         public readonly string Folder;
         public readonly string UnidexFolder = Path.Combine(Path.GetTempPath(), "UNIDEX");
+        private Process terminal;
 
         public Workspace()
         {
@@ -49,7 +50,8 @@ namespace DalmeTo.Tests
             return line == null ? 0 : int.Parse(line.Substring(name.Length + 1));
         }
 
-        public Process StartTerminal(string port, params string[] options)
+        /// <summary>Starts the terminal stand-in on a COM name in this folder; Dispose stops it.</summary>
+        public void StartTerminal(string port, params string[] options)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs", "terminal.py")))
@@ -59,17 +61,18 @@ namespace DalmeTo.Tests
             psi.WorkingDirectory = Folder;
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
-            Process terminal = Process.Start(psi);
+            terminal = Process.Start(psi);
             terminal.OutputDataReceived += (s, e) => { if (e.Data != null) Console.WriteLine("terminal: " + e.Data); };
             terminal.BeginOutputReadLine();
             DateTime end = DateTime.Now.AddSeconds(10);
             while (!File.Exists(Path.Combine(Folder, port)) && DateTime.Now < end)
                 Thread.Sleep(50);
-            return terminal;
         }
 
         public void Dispose()
         {
+            if (terminal != null && !terminal.HasExited)
+                terminal.Kill();
             Directory.SetCurrentDirectory(Path.GetTempPath());
             Directory.Delete(Folder, true);
         }
