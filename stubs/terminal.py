@@ -75,12 +75,13 @@ class Terminal:
         if word == "read" and self.path(arg):
             with open(self.path(arg), "rb") as f:
                 return b"BEGIN\r\n" + f.read() + b"\r\nEND\r\n"
-        if word == "del" and self.path(arg) and not self.attrs().get(arg, 0) & AM_RDO:
-            os.remove(self.path(arg))
+        if word == "del" and self.path(arg):
             attrs = self.attrs()
-            attrs.pop(arg, None)
-            self.save_attrs(attrs)
-            return b"OK\r\n"
+            if not attrs.get(arg, 0) & AM_RDO:
+                os.remove(self.path(arg))
+                attrs.pop(arg, None)
+                self.save_attrs(attrs)
+                return b"OK\r\n"
         if word == "attr" and "," in arg:
             name, _, value = arg.rpartition(",")
             if self.path(name) and value.isdigit():
@@ -106,7 +107,7 @@ class Terminal:
         self.upload[2] = got + data[:want]
         if len(data) < want:
             return b"", None
-        print("<- %d bytes of %s" % (want, self.upload[0]), flush=True)
+        print("<- %s: %d of %d bytes" % (self.upload[0], len(self.upload[2]), self.upload[1]), flush=True)
         self.store_if_complete()
         return data[want:], b"OK\r\n"
 
