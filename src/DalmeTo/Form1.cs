@@ -1432,9 +1432,6 @@ namespace DalmeTo
         /// </summary>
         private void Command_centre_Tick(object sender, EventArgs e)
         {
-            // Reentrancy guard. Every path through this method must either clear CC_busy or start
-            // a request whose _end handler clears it. A path that does neither stops the state
-            // machine for good.
             // Mono never raises DataReceived on Linux, so the tick hands received bytes over.
             if (Type.GetType("Mono.Runtime") != null)
             {
@@ -1446,6 +1443,9 @@ namespace DalmeTo
                 catch (Exception)
                 { }
             }
+            // Reentrancy guard. Every path through this method must either clear CC_busy or start
+            // a request whose _end handler clears it. A path that does neither stops the state
+            // machine for good.
             if (CC_busy) return;
             CC_busy = true;
 
