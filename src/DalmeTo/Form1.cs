@@ -1141,9 +1141,11 @@ namespace DalmeTo
             {
                 try
                 {
-                    RegistryKey regKey = Registry.LocalMachine.OpenSubKey("HARDWARE\\DEVICEMAP\\SERIALCOMM\\");
-                    string pname = regKey.GetValue("\\Device\\USBSER000").ToString();
-                    COM_name = pname;
+                    using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey("HARDWARE\\DEVICEMAP\\SERIALCOMM\\"))
+                    {
+                        string pname = regKey.GetValue("\\Device\\USBSER000").ToString();
+                        COM_name = pname;
+                    }
                 }
                 catch (Exception)
                 {
@@ -1342,7 +1344,14 @@ namespace DalmeTo
 
         private void CatchOneFileToLock(ListViewItem LIV)
         {
-            cur_file_ix = (int)LIV.Tag;
+            // A queued item may be left from an earlier drawing of the list, and an upload or a
+            // delete since then may have shifted the entries, so the entry is found by its name.
+            cur_file_ix = Array.FindIndex(file_container, 0, num_files, x => x.fname == LIV.Text);
+            if (cur_file_ix < 0)
+            {
+                CC_busy = false;
+                return;
+            }
             status_lock = Status.NONE;
             Freeze();
             CC_busy = false;
@@ -1363,8 +1372,13 @@ namespace DalmeTo
             foreach (ListViewItem item in listView1.SelectedItems)
             {
                 int ix = (int)item.Tag;
+                // As in a drag, read-protected files are left out.
+                if (((short)file_container[ix].fattr & Attributes.AM_WRO) > 0)
+                    continue;
                 fileNames[i++] = file_container[ix].tempfilename;
             }
+            if (i == 0) return;
+            Array.Resize(ref fileNames, i);
             Clipboard.SetDataObject(new DataObject(DataFormats.FileDrop, fileNames), true);
         }
 
@@ -1467,8 +1481,8 @@ namespace DalmeTo
                 status_hello = Status.NONE;
                 status_free = Status.NONE;
                 status_dir = Status.NONE;
-                status_read = Status.DONE;
-                status_read_all = Status.DONE;
+                status_read = Status.NONE;
+                status_read_all = Status.NONE;
                 Marque_Show("Поиск устройства...");
                 bool term_found = check_terminal();
                 if (!term_found)
@@ -1547,7 +1561,8 @@ namespace DalmeTo
                     cur_file_ix = 0;
                 }
                 status_read_all = Status.BUSY;
-                if (status_read != Status.DONE)
+                // An empty listing has no file to read, so the pass ends at once.
+                if ((status_read != Status.DONE) && (cur_file_ix < num_files))
                 {
                     if ((status_read & Status.BUSY) == Status.BUSY)
                         return;

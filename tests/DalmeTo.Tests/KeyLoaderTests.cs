@@ -104,6 +104,31 @@ namespace DalmeTo.Tests
                     Assert.EndsWith("\nname=SN-0002\ntid=10000002\nkey=D4E5F6\n", File.ReadAllText(ws.Terminal("ppd_keys.dat")));
                     Assert.Equal(Attributes.AM_WRO, ws.TerminalAttributes("ppd_keys.dat") & Attributes.AM_WRO);
                     Assert.False(File.Exists(ws.Terminal("ppd.ini")));
+                    lock (ws.Trace)
+                        Assert.Contains("<- 'read ppd.ini'", ws.Trace);
+                }
+            }
+        }
+
+        [Fact]
+        public void Load_protects_ppd_keys_found_on_the_terminal_and_no_other_file()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                File.WriteAllText(ws.Terminal("ppd.ini"), "[PPD]\nurl=old\n");
+                File.WriteAllText(ws.Terminal("ppd_keys.dat"), "name=old\n");
+                File.WriteAllText(ws.Terminal("z.txt"), "z\n");
+                ws.StartTerminal("COM6");
+                using (Dialogs dialogs = new Dialogs())
+                using (KeyLoader kl = new KeyLoader())
+                {
+                    kl.Show();
+                    PickPort(kl, "COM6");
+                    Load(kl);
+
+                    Assert.Equal("OK!!!", kl.lblStatus.Text);
+                    Assert.Equal(Attributes.AM_WRO, ws.TerminalAttributes("ppd_keys.dat"));
+                    Assert.Equal(0, ws.TerminalAttributes("z.txt"));
                 }
             }
         }

@@ -18,6 +18,8 @@ namespace DalmeTo.Tests
     {
         public readonly string Folder;
         public readonly string UnidexFolder = Path.Combine(Path.GetTempPath(), "UNIDEX");
+        /// <summary>Every line the terminal stand-in prints: its requests and replies.</summary>
+        public readonly List<string> Trace = new List<string>();
         private Process terminal;
 
         public Workspace()
@@ -62,7 +64,7 @@ namespace DalmeTo.Tests
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
             terminal = Process.Start(psi);
-            terminal.OutputDataReceived += (s, e) => { if (e.Data != null) Console.WriteLine("terminal: " + e.Data); };
+            terminal.OutputDataReceived += (s, e) => { if (e.Data != null) lock (Trace) Trace.Add(e.Data); };
             terminal.BeginOutputReadLine();
             DateTime end = DateTime.Now.AddSeconds(10);
             while (!File.Exists(Path.Combine(Folder, port)) && DateTime.Now < end)
