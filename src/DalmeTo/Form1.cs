@@ -306,7 +306,7 @@ namespace DalmeTo
             if (b_existst)
             {
                 // System files (AM_RDO) can never be overwritten by an upload.
-                if ((file_container[cur_file_ix].fattr & (ushort)Attributes.AM_RDO) > 0)
+                if ((file_container[cur_file_ix].fattr & Attributes.AM_RDO) > 0)
                 {
                     MessageBox.Show("Нельзя заменить системный файл \"" + write_filename + "\"!", "Ошибка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     CC_busy = false;
@@ -370,7 +370,7 @@ namespace DalmeTo
                     return;
                 }
                 // Read-protected files have no temp file content, so they cannot be dragged out.
-                if (((short)file_container[(int)itFile.Tag].fattr & Attributes.AM_WRO) > 0)
+                if ((file_container[(int)itFile.Tag].fattr & Attributes.AM_WRO) > 0)
                 {
                     return;
                 }
@@ -385,7 +385,7 @@ namespace DalmeTo
             {
                 ListViewItem itFile = listView1.SelectedItems[i];
                 // In a multi-selection, protected files are left out and the rest are dragged.
-                if (((short)file_container[(int)itFile.Tag].fattr & Attributes.AM_WRO) <= 0)
+                if ((file_container[(int)itFile.Tag].fattr & Attributes.AM_WRO) <= 0)
                 {
                     tempFilesArray.Add(file_container[(int)itFile.Tag].tempfilename);
                 }
@@ -937,7 +937,7 @@ namespace DalmeTo
             // The new attribute value is the current one with AM_WRO added, sent in decimal. All
             // other bits stay as they are.
             string cmd = "attr " + file_container[cur_file_ix].fname + "," + 
-                (file_container[cur_file_ix].fattr | (ushort)Attributes.AM_WRO).ToString() + "\r\n";
+                (file_container[cur_file_ix].fattr | Attributes.AM_WRO).ToString() + "\r\n";
             try
             {
                 read_buffer = "";
@@ -982,7 +982,7 @@ namespace DalmeTo
                     // The attribute is updated locally only after the device confirms. The content
                     // is dropped, because read-protected files are never read, opened or copied
                     // out.
-                    file_container[cur_file_ix].fattr = (char)(file_container[cur_file_ix].fattr | (ushort)Attributes.AM_WRO);
+                    file_container[cur_file_ix].fattr = (char)(file_container[cur_file_ix].fattr | Attributes.AM_WRO);
                     file_container[cur_file_ix].content = null;
                     Draw_files_in_ListView();
                     status_lock = Status.DONE;
@@ -1204,11 +1204,11 @@ namespace DalmeTo
                 int icon_ix = 0;
                 // Icon indices follow the order of the images added in Form1_Load: 0 is plain, 1
                 // is read-protected, 2 is system, and 3 is both.
-                if ((((short)file_container[i].fattr & Attributes.AM_WRO) == Attributes.AM_WRO) & (((short)file_container[i].fattr & Attributes.AM_RDO) == Attributes.AM_RDO))
+                if (((file_container[i].fattr & Attributes.AM_WRO) == Attributes.AM_WRO) & ((file_container[i].fattr & Attributes.AM_RDO) == Attributes.AM_RDO))
                     icon_ix = 3;
-                else if ((((short)file_container[i].fattr & Attributes.AM_WRO) == Attributes.AM_WRO))
+                else if (((file_container[i].fattr & Attributes.AM_WRO) == Attributes.AM_WRO))
                     icon_ix = 1;
-                else if ((((short)file_container[i].fattr & Attributes.AM_RDO) == Attributes.AM_RDO))
+                else if (((file_container[i].fattr & Attributes.AM_RDO) == Attributes.AM_RDO))
                     icon_ix = 2;
                 else
                     icon_ix = 0;
@@ -1373,7 +1373,7 @@ namespace DalmeTo
             {
                 int ix = (int)item.Tag;
                 // As in a drag, read-protected files are left out.
-                if (((short)file_container[ix].fattr & Attributes.AM_WRO) > 0)
+                if ((file_container[ix].fattr & Attributes.AM_WRO) > 0)
                     continue;
                 fileNames[i++] = file_container[ix].tempfilename;
             }
@@ -1569,7 +1569,7 @@ namespace DalmeTo
                     status_read = Status.BUSY | Status.NONE;
                     // Read-protected files are not requested. They are marked done here and the
                     // walk moves on.
-                    if ((((short)file_container[cur_file_ix].fattr & Attributes.AM_WRO) == Attributes.AM_WRO))
+                    if (((file_container[cur_file_ix].fattr & Attributes.AM_WRO) == Attributes.AM_WRO))
                     {
                         status_read = Status.DONE;
                     }
