@@ -1143,8 +1143,7 @@ namespace DalmeTo
                 {
                     using (RegistryKey regKey = Registry.LocalMachine.OpenSubKey("HARDWARE\\DEVICEMAP\\SERIALCOMM\\"))
                     {
-                        string pname = regKey.GetValue("\\Device\\USBSER000").ToString();
-                        COM_name = pname;
+                        COM_name = regKey.GetValue("\\Device\\USBSER000").ToString();
                     }
                 }
                 catch (Exception)
@@ -1484,8 +1483,7 @@ namespace DalmeTo
                 status_read = Status.NONE;
                 status_read_all = Status.NONE;
                 Marque_Show("Поиск устройства...");
-                bool term_found = check_terminal();
-                if (!term_found)
+                if (!check_terminal())
                     Show_Offline();
                 return;
             }
@@ -1654,8 +1652,7 @@ namespace DalmeTo
                 // simply dropped from the queue.
                 for (int i = 0; i < file_container.Length; i++)
                 {
-                    File_container cursor = file_container[i];
-                    if ( cursor.fname.Equals(fname) )
+                    if ( file_container[i].fname.Equals(fname) )
                     {
                         Console.WriteLine("#3");
                         // Same effect as CatchOneFileToDelete, but with no confirmation and no
@@ -1681,8 +1678,7 @@ namespace DalmeTo
                 String fname = (String)FilesToLockFromKeyLoader[0];
                 for (int i = 0; i < file_container.Length; i++)
                 {
-                    File_container cursor = file_container[i];
-                    if (cursor.fname.Equals(fname))
+                    if (file_container[i].fname.Equals(fname))
                     {
                         cur_file_ix = i;
                         status_lock = Status.NONE;

@@ -204,7 +204,6 @@ namespace DalmeTo
             }
             else //для обратной совместимости если таблицы нет.
             {
-                string ppd_content_End = ppd_content; //конечный контент
                 string temp_folder_end = Path.Combine(Path.GetTempPath(), UNIDEX_FOLDER_NAME);
                 if (!Directory.Exists(temp_folder_end)) 
                 {
@@ -219,7 +218,7 @@ namespace DalmeTo
                 {
                     using (StreamWriter sw = new StreamWriter(fs, Encoding.Default))
                     {
-                        sw.Write(ppd_content_End);
+                        sw.Write(ppd_content);
                         sw.Flush();
                     }
                 }
