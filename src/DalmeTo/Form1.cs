@@ -874,7 +874,7 @@ namespace DalmeTo
             {
                 // Only a reply starting with PCKS_OK counts as success. Anything else, including
                 // an ERROR line, is a failure and is shown to the user.
-                if ((read_buffer.Length >= 4) && (read_buffer.Substring(0, 4).Equals(Requests.PCKS_OK)))
+                if ((read_buffer.Length >= Requests.PCKS_OK.Length) && (read_buffer.Substring(0, Requests.PCKS_OK.Length).Equals(Requests.PCKS_OK)))
                 {
                     foreach (ListViewItem item in listView1.Items)
                     {
@@ -977,7 +977,7 @@ namespace DalmeTo
         {
             if (got_answer)
             {
-                if ((read_buffer.Length >= 4) && (read_buffer.Substring(0, 4).Equals(Requests.PCKS_OK)))
+                if ((read_buffer.Length >= Requests.PCKS_OK.Length) && (read_buffer.Substring(0, Requests.PCKS_OK.Length).Equals(Requests.PCKS_OK)))
                 {
                     // The attribute is updated locally only after the device confirms. The content
                     // is dropped, because read-protected files are never read, opened or copied
@@ -1045,7 +1045,7 @@ namespace DalmeTo
             {
                 // Each OK line from the device asks for the next block. After the last block,
                 // write_pointer equals the length, so the next OK ends the transfer.
-                if ((read_buffer.Length >= 4) && (read_buffer.Substring(0, 4) == Requests.PCKS_OK))
+                if ((read_buffer.Length >= Requests.PCKS_OK.Length) && (read_buffer.Substring(0, Requests.PCKS_OK.Length) == Requests.PCKS_OK))
                 {
                     read_buffer = "";
                     if (write_pointer >= write_buffer.Length)
