@@ -294,16 +294,16 @@ namespace DalmeTo
                 }
             }
             write_filename = newFileName;
-            bool b_existst=false;
+            bool b_exists=false;
             for (cur_file_ix = 0; cur_file_ix < num_files; ++cur_file_ix)
             {
                 if (file_container[cur_file_ix].fname == write_filename)
                 {
-                    b_existst = true;
+                    b_exists = true;
                     break;
                 }
             }
-            if (b_existst)
+            if (b_exists)
             {
                 // System files (AM_RDO) can never be overwritten by an upload.
                 if ((file_container[cur_file_ix].fattr & Attributes.AM_RDO) > 0)
@@ -1341,11 +1341,11 @@ namespace DalmeTo
             YesForAllFiles = false;
         }
 
-        private void CatchOneFileToLock(ListViewItem LIV)
+        private void CatchOneFileToLock(ListViewItem LVI)
         {
             // A queued item may be left from an earlier drawing of the list, and an upload or a
             // delete since then may have shifted the entries, so the entry is found by its name.
-            cur_file_ix = Array.FindIndex(file_container, 0, num_files, x => x.fname == LIV.Text);
+            cur_file_ix = Array.FindIndex(file_container, 0, num_files, x => x.fname == LVI.Text);
             if (cur_file_ix < 0)
             {
                 CC_busy = false;

@@ -155,7 +155,7 @@ namespace DalmeTo
             string passw = txtEKKApassw.Text;
             if (passw.Length > 0) passw += "=";
 
-            string path, name_val;
+            string path, ppd_keys_content;
             string ppd_content = "[PPD]\nurl=" + txtURL.Text + "\nport=" + txtPort.Text + "\necr_password=A" + passw + "\necr_baudrate=O" + cmbEKKAspeed.Text + "\ntry_send=" + txtRepeats_value.ToString() + "\ntype_ekka=-1\nauto_scr=name.scr\ntimeout_auto_scr=600\nauto_scr_enable=0\n";
             if (CodeTableArray.Count != 0) //Если таблица имеется
             {
@@ -180,8 +180,8 @@ namespace DalmeTo
                     return;
                 }
 
-                //ВЫЩИТЫВАЕМ И ФОРМИРУЕМ КОНТЕНТ. в переменную name_val записывается контент ppd_keys.dat, который будет сохранен в temp-папку
-                name_val = ppd_content + "name=" + txtSerial.Text + "\ntid=" + CT.TID + "\nkey=" + CT.TKEY + "\n";
+                //ВЫЩИТЫВАЕМ И ФОРМИРУЕМ КОНТЕНТ. в переменную ppd_keys_content записывается контент ppd_keys.dat, который будет сохранен в temp-папку
+                ppd_keys_content = ppd_content + "name=" + txtSerial.Text + "\ntid=" + CT.TID + "\nkey=" + CT.TKEY + "\n";
                 string tempFolder = Path.Combine(Path.GetTempPath(), UNIDEX_FOLDER_NAME); //[user]\\Temp-папка
                 if (!Directory.Exists(tempFolder))
                 {
@@ -197,19 +197,19 @@ namespace DalmeTo
                 {
                     using (StreamWriter sw = new StreamWriter(fs, Encoding.Default))
                     {
-                        sw.Write(name_val); //записываем контент 
+                        sw.Write(ppd_keys_content); //записываем контент 
                         sw.Flush();
                     }
                 }
             }
             else //для обратной совместимости если таблицы нет.
             {
-                string temp_folder_end = Path.Combine(Path.GetTempPath(), UNIDEX_FOLDER_NAME);
-                if (!Directory.Exists(temp_folder_end)) 
+                string tempFolder = Path.Combine(Path.GetTempPath(), UNIDEX_FOLDER_NAME);
+                if (!Directory.Exists(tempFolder)) 
                 {
-                    Directory.CreateDirectory(temp_folder_end);
+                    Directory.CreateDirectory(tempFolder);
                 }
-                path = Path.Combine(temp_folder_end, "ppd.ini");
+                path = Path.Combine(tempFolder, "ppd.ini");
                 if (File.Exists(path))
                 {
                     File.Delete(path);
